@@ -1,0 +1,30 @@
+/*
+ * Static helpers that return their argument unchanged: a vector, a rectangle or a content asset
+ * name.
+ */
+using Microsoft.Xna.Framework;
+using Chum2D;
+
+namespace Survive
+{
+    public struct PlatformHelper
+    {
+        public static Vector2 ResCorrectVector2(Vector2 vector)
+        {
+            Vector2 rtnVec = vector;
+            return rtnVec;
+        }
+
+        public static Rectangle ResCorrectRectangle(Rectangle rectangle)
+        {
+            Rectangle rtnRect = rectangle;
+            return rtnRect;
+        }
+
+        public static string GetContentName(string prefix)
+        {
+            string name = prefix;
+            return name;
+        }
+    }
+}
