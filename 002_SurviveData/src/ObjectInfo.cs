@@ -29,7 +29,27 @@ namespace Survive.Data
             Tutorial_Bulb = 11,
             Tutorial_Screw01 = 12,
             Tutorial_Screw02 = 13,
-            Tutorial_BulbHandleDoor = 14
+            Tutorial_BulbHandleDoor = 14,
+            Minion = 15,
+
+            // The names the game code uses for the same tutorial objects.
+            Chain = Tutorial_Chain,
+            ShowerHead = Tutorial_ShowerHead,
+            Dad = Tutorial_Dad,
+            DadFace = Tutorial_DadFace,
+            Water = Tutorial_Water,
+            Steam = Tutorial_Steam,
+            Door = Tutorial_Door,
+            DoorPlate = Tutorial_DoorPlate,
+            Arrow = Tutorial_Arrow,
+            Bulb = Tutorial_Bulb,
+            Screw01 = Tutorial_Screw01,
+            Screw02 = Tutorial_Screw02,
+            BulbHandleDoor = Tutorial_BulbHandleDoor,
+            // The Hud's screw popup shows the first screw; the handle popup shows the
+            // bulb-handle door.
+            Screw = Tutorial_Screw01,
+            BulbHandle = Tutorial_BulbHandleDoor
         }
 
         public ObjectType Type;

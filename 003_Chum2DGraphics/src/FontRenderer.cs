@@ -24,6 +24,11 @@ namespace Chum2D.Graphics
 		/// The text is aligned to the right side.
 		/// </summary>
 		Right,
+
+		/// <summary>
+		/// Same as Left.
+		/// </summary>
+		AlignToLeft = Left,
 	}
 	
 	/// <summary>
@@ -45,5 +50,10 @@ namespace Chum2D.Graphics
 		/// The text is aligned to the bottom.
 		/// </summary>
 		Bottom,
+
+		/// <summary>
+		/// Same as Top.
+		/// </summary>
+		AlignToTop = Top,
 	}
 }

@@ -24,6 +24,10 @@ namespace Chum2D.Data
 		Forward,
 		Backward,
 		PingPong,
-		Loop
+		Loop,
+		// Plays once and completes.
+		LoopOnce = Forward,
+		// Loops until the queued step's duration runs out, or for good when it has none.
+		LoopCountdown = Loop
 	}
 }

@@ -64,6 +64,23 @@ namespace Survive
             Grab_FrontLow,
         };
 
+        /// <summary>
+        /// The names the locations use for Dad's states; they index the same animation data as
+        /// AnimationState, and the states after the grabs follow its last entry in that order.
+        /// </summary>
+        public enum Animations
+        {
+            Idle = AnimationState.Idle_Front,
+            PickUpBack = AnimationState.Grab_BackLow,
+            PickUpFront = AnimationState.Grab_FrontLow,
+            TalkFront,
+            TalkBack,
+            Inspect,
+            MentionBack,
+            GlassesRemoveFront,
+            GlassesRemoveBack,
+        };
+
         #endregion
 
         #region Events And Delegates

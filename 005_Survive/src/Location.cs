@@ -252,7 +252,7 @@ namespace Survive
 
                 // Check for keyboard interactions
                 PlayerIndex playerIndex = default(PlayerIndex);
-                if (input.IsNewKeyPress(Keys.Escape, null, ref playerIndex))
+                if (input.IsNewKeyPress(Keys.Escape, null, out playerIndex))
                 {
                     LoadingScreen.Load(ownerScreen.ScreenManager, "Main Menu", playerIndex, new MainMenuBackgroundScreen(), new MainMenuScreen());
 

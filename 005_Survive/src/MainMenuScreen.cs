@@ -89,6 +89,9 @@ namespace Survive
 
         public override void HandleInput(InputState input)
         {
+            // Menu cancel (Escape or Back) reaches OnCancel through the menu base.
+            base.HandleInput(input);
+
             // A mouse click skips the key checks and keeps PlayerIndex.One; otherwise the out
             // parameters of the key and button checks set it.
             PlayerIndex playerIndex = PlayerIndex.One;

@@ -44,8 +44,8 @@ namespace Survive
             Components.Add( screenManager );
             
             // Add the main menu screen to the game
-            screenManager.AddScreen( new MainMenuBackgroundScreen() );
-            screenManager.AddScreen( new MainMenuScreen() );
+            screenManager.AddScreen( new MainMenuBackgroundScreen(), null );
+            screenManager.AddScreen( new MainMenuScreen(), null );
         }
     }
 }

@@ -529,8 +529,8 @@ namespace Survive.Locations
         public override void OnFailedInventoryDrop()
         {
             Dad.StopAndClearQueue();
-            Dad.AddAnimation(Dad.IsFacingFront ? (int)Dad.Animations.GlassesRemoveFront :
-                (int)Dad.Animations.GlassesRemoveBack);
+            Dad.AddAnimation(Dad.IsFacingFront ? (int)Character.Animations.GlassesRemoveFront :
+                (int)Character.Animations.GlassesRemoveBack);
         }
 
         public override void Update(float elapsedTime)
