@@ -20,8 +20,7 @@ namespace Survive
         /// </summary>
         private const int maxItemsInGroup = 4;                                      // Max number of items allowed in each group 
         /// <summary>
-        /// Shared across all groups and used only to lay each new group out to the right of the one
-        /// before.
+        /// Shared across all groups ever built; the layout goes by each bar's own groups instead.
         /// </summary>
         private static int numInstances = 0;                                        // Counter of how many group instances have been created
 
@@ -66,19 +65,20 @@ namespace Survive
             this.OwnerLocation = owner;
             this.BaseHud = hud;
 
-            // Place each instance within the inventory
-            this.Position += PlatformHelper.ResCorrectVector2( new Vector2(170.0f + 452.0f*HudInventoryItemGroup.numInstances, 590.0f));
+            // Place each instance within its own bar, to the right of the groups built before it
+            // (the base constructor has already added this group to the bar's children)
+            this.Position += PlatformHelper.ResCorrectVector2( new Vector2(170.0f + 452.0f*(parent.Children.Count - 1), 590.0f));
 
             this.itemGroupBackground = new AnimatedSpriteImage(content, this, "Hud\\InventoryBar\\InventoryItemGroup_Anim");
             this.items = new List<HudInventoryItem>(maxItemsInGroup);
 
-            // Increment after the position is computed, so the first group uses index 0.
+            // Counts every group built, in every bar.
             ++HudInventoryItemGroup.numInstances;
             this.Touchability = Chum2D.Data.TouchType.Children;
         }
         /// <summary>
         /// The finalizer runs only when the GC collects the group, so the count may stay high for
-        /// some time after a group is dropped; groups created before then are placed further right.
+        /// some time after a group is dropped.
         /// </summary>
         ~HudInventoryItemGroup()
         {
