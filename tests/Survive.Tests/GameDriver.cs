@@ -157,12 +157,51 @@ namespace Survive.Tests
             d.Click(p.X, p.Y);
         }
 
+        public static readonly Vector2 DadAtStart = new Vector2(735, 400), ChainMiddle = new Vector2(850, 230);
+
+        /// <summary>Clicks Dad and waits for the chain to pop on and the clock to open.</summary>
+        public static void StartFire(this GameDriver d)
+        {
+            d.ClickWorld(DadAtStart);
+            d.Until(() => d.Hud().IsClockPopupOpen(), 5, "clock popup");
+        }
+
+        /// <summary>Pulls the chain and waits for the glasses popup.</summary>
+        public static void SaveDad(this GameDriver d)
+        {
+            d.ClickWorld(ChainMiddle);
+            d.Until(() => d.Hud().IsGlassesPopupOpen(), 10, "glasses popup");
+            d.Seconds(0.5);
+        }
+
+        /// <summary>Rubs back and forth over one steam side of the glasses popup (screen x).</summary>
+        public static void Wipe(this GameDriver d, float left, float right, int strokes)
+        {
+            d.Mouse(left, 250, false);
+            d.Mouse(left, 250, true);
+            for (int i = 0; i < strokes; i++)
+                d.Mouse(i % 2 == 0 ? right : left, 250, true);
+            d.Mouse(left, 250, false);
+        }
+
+        /// <summary>Fire, chain and both glasses sides: the state where Dad may walk.</summary>
+        public static void ClearGlasses(this GameDriver d)
+        {
+            d.StartTutorial();
+            d.StartFire();
+            d.SaveDad();
+            d.Wipe(960, 1095, 5);
+            d.Wipe(1127, 1262, 5);
+            d.Step(2);
+        }
+
         /// <summary>Plays from the main menu into the tutorial with a click on Play.</summary>
         public static void StartTutorial(this GameDriver d)
         {
             d.Seconds(0.6);
             d.Click(800, 460);
-            d.Until(() => d.Screen<GameplayScreen>() != null && d.Top is GameplayScreen, 10, "tutorial");
+            d.Until(() => d.Top is GameplayScreen, 10, "tutorial");
+            d.Step();
         }
     }
 }
