@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Linq;
 using Chum.Input;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -193,6 +194,37 @@ namespace Survive.Tests
             d.Wipe(960, 1095, 5);
             d.Wipe(1127, 1262, 5);
             d.Step(2);
+        }
+
+        public static readonly Vector2 Bulb = new Vector2(1150, 360), DoorPlate = new Vector2(420, 560), Door = new Vector2(1600, 400);
+
+        /// <summary>Clicks an object and waits until Dad has grabbed it and its popup is open.</summary>
+        public static void PickUp(this GameDriver d, Vector2 world, ObjectInfo.ObjectType type)
+        {
+            var target = d.Find(type);
+            d.ClickWorld(world);
+            d.Until(() => !target.Visible, 10, "grab " + type);
+        }
+
+        /// <summary>Screen point of the middle of the inventory item at an index of the first group.</summary>
+        public static Vector2 InventorySlot(int index) => new Vector2(220 + 115 * index, 646);
+
+        public static bool InInventory(this GameDriver d, ObjectInfo.ObjectType type)
+        {
+            var bar = Field<HudInventoryBar>(Field<HudInventory>(d.Hud(), "inventory"), "inventoryBar");
+            return Field<System.Collections.Generic.List<HudInventoryItemGroup>>(bar, "itemGroups").Any(g => g.ContainsItemOfType(type));
+        }
+
+        /// <summary>Glasses cleared, the bulb and the door plate picked up, the plan opened.</summary>
+        public static void OpenPlan(this GameDriver d)
+        {
+            d.ClearGlasses();
+            d.Until(() => d.Find(ObjectInfo.ObjectType.Bulb).Visible, 3, "bulb");
+            d.PickUp(Bulb, ObjectInfo.ObjectType.Bulb);
+            d.PickUp(DoorPlate, ObjectInfo.ObjectType.DoorPlate);
+            d.ClickWorld(Door);
+            d.Until(() => d.Hud().IsSchematicPopupOpen(), 20, "plan");
+            d.Seconds(0.5);
         }
 
         /// <summary>Plays from the main menu into the tutorial with a click on Play.</summary>
