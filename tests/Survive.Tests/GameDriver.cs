@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Linq;
 using Chum.Input;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -19,7 +18,6 @@ namespace Survive.Tests
         static readonly TimeSpan Frame = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
         TimeSpan total;
         MouseState mouse;
-        KeyboardState keys;
 
         public SurviveGame Game { get; }
         public ScreenManager Manager { get; }
@@ -64,7 +62,7 @@ namespace Survive.Tests
         /// <summary>Moves the mouse (with the left button as given) and hands that to the top screen.</summary>
         public void Mouse(float x, float y, bool down)
         {
-            var input = new InputState { LastMouseState = mouse, LastKeyboardState = keys, CurrentKeyboardState = keys };
+            var input = new InputState { LastMouseState = mouse };
             mouse = new MouseState((int)x, (int)y, 0, down ? ButtonState.Pressed : ButtonState.Released,
                 ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released);
             input.CurrentMouseState = mouse;
@@ -93,10 +91,10 @@ namespace Survive.Tests
 
         public void Key(Keys key)
         {
-            var input = new InputState { LastMouseState = mouse, CurrentMouseState = mouse, LastKeyboardState = keys };
+            var input = new InputState { LastMouseState = mouse, CurrentMouseState = mouse };
             input.CurrentKeyboardState = new KeyboardState(key);
             Step(1, input);
-            input = new InputState { LastMouseState = mouse, CurrentMouseState = mouse, LastKeyboardState = new KeyboardState(key), CurrentKeyboardState = keys };
+            input = new InputState { LastMouseState = mouse, CurrentMouseState = mouse, LastKeyboardState = new KeyboardState(key) };
             Step(1, input);
         }
 
