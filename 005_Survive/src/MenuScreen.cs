@@ -20,11 +20,6 @@ namespace Survive
             TransitionOffTime = TimeSpan.FromSeconds(0.5);
         }
 
-        protected string MenuTitle
-        {
-            get { return menuTitle; }
-        }
-
         public override void HandleInput(InputState input)
         {
             PlayerIndex playerIndex;
