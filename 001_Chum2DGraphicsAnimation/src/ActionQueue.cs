@@ -392,8 +392,8 @@ namespace Chum2D.Graphics.Animation
                     }
                     else if (action.frame.HasValue)
                     {
-                        // The state is switched and held on one frame. With no duration, this step
-                        // has no timer and advances only through OnCompleted.
+                        // The state is switched and held on one frame. Nothing plays, so with no
+                        // duration this step gets a zero wait below, like a visibility-only step.
                         this.ChangeAnimation(action.state.Value, false);
                         this.CurrentAnimationFrame = action.frame.Value;
                     }
@@ -406,6 +406,8 @@ namespace Chum2D.Graphics.Animation
                 // Null is kept as null. An animation step without a duration then ends only on
                 // animation completion, not on time.
                 currentDurationToWait = action.duration;                    
+                if (action.frame.HasValue && !action.duration.HasValue)
+                    currentDurationToWait = 0.0f;
 
                 if (action.visible.HasValue)
                 {

@@ -222,8 +222,8 @@ namespace Chum2D.Graphics.Animation
 		void AdvanceFrames ()
 		{
 			// Guards the end cases. Forward can compute index FrameCount at the clamped end time,
-			// and Backward computes FrameCount at time zero, so those ticks keep the previous
-			// image and raise no event.
+			// and Backward and PingPong compute -1 there, so those ticks keep the previous image
+			// and raise no event.
 			if (CurrentFrame >= 0 && CurrentFrame < FrameCount) {
 				Image = animationImages [CurrentFrame];
 				OnFrameAdvanced (this);
@@ -249,9 +249,9 @@ namespace Chum2D.Graphics.Animation
 				Enabled = false;
 				OnCompleted (this);
 			}
-			// Example: with 4 frames at 10 fps, 0.15 s gives 4 - 1 = 3, and the index counts down
-			// toward 0.
-			currentFrame = FrameCount - (int)(ElapsedAnimationTime / SingleAnimationFrameTime);
+			// Example: with 4 frames at 10 fps, 0.15 s gives 4 - 1 - 1 = 2, and the index counts
+			// down from 3 to 0.
+			currentFrame = FrameCount - 1 - (int)(ElapsedAnimationTime / SingleAnimationFrameTime);
 		}
 		
 		void AdvanceAnimationPingPong ()
@@ -265,7 +265,7 @@ namespace Chum2D.Graphics.Animation
 			// In the second half, time past one pass is mapped in reverse, the same way as
 			// Backward.
 			if (ElapsedAnimationTime > EntireAnimationTime) {
-				currentFrame = FrameCount - 
+				currentFrame = FrameCount - 1 -
 					(int)((ElapsedAnimationTime - EntireAnimationTime)	/ 
 					      SingleAnimationFrameTime);
 				return;

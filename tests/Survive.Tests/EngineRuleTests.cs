@@ -107,10 +107,11 @@ namespace Survive.Tests
                 Assert.Equal(touchable, parent.Pick(Vector2.Zero, ref identity, ref picked, false));
             }
             Assert.NotEqual(TouchType.TouchAndDrop, TouchType.TouchWithoutDrop);
+
         }
 
         [Fact]
-        public void AnimatedSpriteImage_LoopOnceCompletesOnceLoopCountdownLoopsBackwardCountsDown()
+        public void AnimatedSpriteImage_LoopOnceCompletesOnceLoopCountdownLoopsBackwardAndPingPongCountDown()
         {
             var once = new AnimatedSpriteImage(content, null, Info("Frames\\Border_6", LoopType.LoopOnce));
             int completed = 0, frames = 0;
@@ -135,8 +136,17 @@ namespace Survive.Tests
 
             var backward = new AnimatedSpriteImage(content, null, Info("Frames\\Border_4", LoopType.Backward));
             backward.Play();
-            backward.Update(0.15f);
-            Assert.Equal(3, backward.CurrentFrame);
+            backward.Update(0.05f);
+            Assert.Equal(3, backward.CurrentFrame);                  // the last frame shows from the start
+            backward.Update(0.3f);
+            Assert.Equal(0, backward.CurrentFrame);
+
+            var pingPong = new AnimatedSpriteImage(content, null, Info("Frames\\Border_4", LoopType.PingPong));
+            pingPong.Play();
+            pingPong.Update(0.45f);
+            Assert.Equal(3, pingPong.CurrentFrame);                  // the way back starts on the last frame
+            pingPong.Update(0.3f);
+            Assert.Equal(0, pingPong.CurrentFrame);
         }
 
         [Fact]
@@ -173,6 +183,12 @@ namespace Survive.Tests
             for (int i = 0; i < 50; i++)
                 queue.Update(0.1f);
             Assert.Single(log);
+
+            queue.StopAndClearQueue();
+            queue.AddAnimationSetFrame(1, 2);                        // a held frame: done at the next update
+            queue.Update(0.01f);
+            Assert.Equal(2, queue.CurrentAnimationFrame);
+            Assert.Equal(2, log.Count);
         }
 
         [Fact]
