@@ -73,12 +73,11 @@ namespace Chum2D.Graphics
             PreCropSize = preCropSize;
 
             // Example: preCropSize.X 100, cropOffset.X 10, width 30 gives 100 - (10 + 30) = 60.
-            // Only a pure horizontal or vertical flip is handled; a combined flag value matches
-            // neither check.
-            if (FlipMode == SpriteEffects.FlipHorizontally)
+            // A combined flag value mirrors both.
+            if ((FlipMode & SpriteEffects.FlipHorizontally) != 0)
                 CropOffset.X = preCropSize.X - (cropOffset.X + sourceRect.Width);
 
-            if (FlipMode == SpriteEffects.FlipVertically)
+            if ((FlipMode & SpriteEffects.FlipVertically) != 0)
                 CropOffset.Y = preCropSize.Y - (cropOffset.Y + sourceRect.Height);
         }
 

@@ -133,12 +133,13 @@ namespace Chum2D.Graphics
 
                     result = PickCore(pickPosition, ref @global, ref spritePicked);
 
-                    // Children are tested from last to first, so later-added children win. This
-                    // goes by insertion order, not DrawOrder.
-                    for (int i = 0; i < Children.Count && !result; i++)
+                    // Children are tested from last drawn to first, so the one drawn on top wins:
+                    // a higher DrawOrder, then among equals the later-added one.
+                    var drawn = Children.OrderBy(x => x.DrawOrder).ToList();
+                    for (int i = 0; i < drawn.Count && !result; i++)
                     {
-                        var index = (Children.Count - 1) - i;
-                        result = Children[index].Pick(pickPosition, ref @global, ref spritePicked, testAnyVisible);
+                        var index = (drawn.Count - 1) - i;
+                        result = drawn[index].Pick(pickPosition, ref @global, ref spritePicked, testAnyVisible);
                     }
                 }
 			}

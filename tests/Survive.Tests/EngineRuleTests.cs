@@ -108,6 +108,14 @@ namespace Survive.Tests
             }
             Assert.NotEqual(TouchType.TouchAndDrop, TouchType.TouchWithoutDrop);
 
+            var scene = new Sprite { Touchability = TouchType.Enabled };
+            var top = new SpriteImage(new Image(texture)) { DrawOrder = 1, Touchability = TouchType.Enabled };
+            scene.Children.Add(top);                                 // added first, drawn over the next
+            scene.Children.Add(new SpriteImage(new Image(texture)) { Touchability = TouchType.Enabled });
+            Sprite hit = null;
+            var origin = Matrix.Identity;
+            scene.Pick(Vector2.Zero, ref origin, ref hit, false);
+            Assert.Same(top, hit);
         }
 
         [Fact]
