@@ -70,10 +70,10 @@ namespace Survive
                         itemGroups[j - 1].GiveItem(itemGroups[j].TakeItem(0));
                     }
 
-                    // Remove the item group if its empty
-                    if (itemGroups[i].NumItems == 0 && itemGroups.Count > MinNumItemGroups)
+                    // Remove the last item group if the shift has emptied it
+                    if (itemGroups[itemGroups.Count - 1].NumItems == 0 && itemGroups.Count > MinNumItemGroups)
                     {
-                        RemoveItemGroup(itemGroups[i]);
+                        RemoveItemGroup(itemGroups[itemGroups.Count - 1]);
                     }
 
                     // Only the first group containing the type loses an item, even if later groups
@@ -120,6 +120,7 @@ namespace Survive
         protected void RemoveItemGroup(HudInventoryItemGroup groupToRemove)
         {
             itemGroups.Remove(groupToRemove);
+            Children.Remove(groupToRemove);
         }
 
         protected float TotalWidth

@@ -145,8 +145,7 @@ namespace Survive
         /// <returns>The item if there is one, null if not</returns>
         public HudInventoryItem TakeItem( int index )
         {
-            // Only Empty is checked. An index that is out of range on a non-empty group throws,
-            // and the later items keep their old GroupIndex.
+            // Only Empty is checked. An index that is out of range on a non-empty group throws.
             HudInventoryItem item = null;
 
             // Check that there is an item to take
@@ -160,6 +159,12 @@ namespace Survive
                 item.Parent = null;
                 // Remove the object from this group's list since it is no longer owned
                 this.items.RemoveAt( index );
+
+                // Later items shift left, as in RemoveItem
+                for( int ii = index; ii < this.items.Count; ++ii )
+                {
+                    this.items[ii].GroupIndex = ii;
+                }
             }
 
             return item;

@@ -103,6 +103,8 @@ namespace Survive
                 // A fresh animation replaces the previous item each time, built from the current
                 // type and foregroundContent.
                 item = new AnimatedSpriteImage( foregroundContent, this, OwnerLocation.FindObjectByType(type.Value).HudPopupAnimFile );
+                item.Stop();
+                item.Visible = false;
             }
 
             base.Open( hAlign, vAlign );

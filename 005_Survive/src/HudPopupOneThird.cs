@@ -80,10 +80,12 @@ namespace Survive
 
             // Reposition the open/close animations
             if( hAlign == HorizontalAlignment.Right ) {
-                // Only the right side gets a new position, passed through
+                // Each side gets its column's position, passed through
                 // PlatformHelper.ResCorrectVector2, and both animations share it so closing plays
                 // where opening did.
                 borderOpen.Position = borderClose.Position = PlatformHelper.ResCorrectVector2( new Vector2( 943, 0 ) );
+            } else {
+                borderOpen.Position = borderClose.Position = PlatformHelper.ResCorrectVector2( new Vector2( 0, 0 ) );
             }
 
 

@@ -2,9 +2,9 @@
  * Shows a crafting plan as a popup whose animated children are hidden and stopped until the popup
  * opens. The children are played when it opens and stopped again when it closes. Dragged items are
  * dropped by position into the first plan slot whose bounds contain them. A drop is accepted only
- * if the item type matches that slot's input; the item is then removed from the inventory,
- * parented to the popup and centered in the slot. Completion compares the number of accepted drops
- * with the number of slots.
+ * if that slot is still empty and the item type matches its input; the item is then removed from
+ * the inventory, parented to the popup and centered in the slot. Completion compares the number of
+ * filled slots with the number of slots.
  */
 using System;
 using System.Collections.Generic;
@@ -45,7 +45,7 @@ namespace Survive
             // hidden the same way.
             closeIcon.Released += CloseIcon_Released;
 
-            correctlyFilledSlots = new List<ObjectInfo.ObjectType>();
+            correctlyFilledSlots = new List<SchematicSlotInfo>();
         }
 
         public override void Update(float elapsedTime)
@@ -92,7 +92,7 @@ namespace Survive
                 if (slot != null)
                 {
                     // Check to see if the item will fit into the slot
-                    if (slot.InputObject == itemType)
+                    if (slot.InputObject == itemType && !correctlyFilledSlots.Contains(slot))
                     {
                         // Remove the item from the hud inventory
                         inventory.RemoveItem(itemType);
@@ -101,9 +101,9 @@ namespace Survive
                         // animate, show and hide it along with the plan.
                         Children.Add(item);
                         item.Touchability = Chum2D.Data.TouchType.Untouchable;
-                        // Records the type only; IsSchematicCompleted compares the count of these
+                        // Records the slot; IsSchematicCompleted compares the count of these
                         // entries with the slot count.
-                        correctlyFilledSlots.Add(itemType);
+                        correctlyFilledSlots.Add(slot);
                         
                         // Center the item in its slot
                         Vector2 slotCenter = new Vector2(slot.Bounds.Center.X, slot.Bounds.Center.Y);
@@ -137,7 +137,7 @@ namespace Survive
         protected AnimatedSpriteImage schematic;
         protected AnimatedSpriteImage closeIcon;
 
-        protected List<ObjectInfo.ObjectType> correctlyFilledSlots;
+        protected List<SchematicSlotInfo> correctlyFilledSlots;
 
         protected SchematicSlotInfo FindSchematicSlotAtPosition(Vector2 position)
         {

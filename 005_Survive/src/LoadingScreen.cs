@@ -139,7 +139,7 @@ namespace Survive
                 textPosition.Y      = ((viewportSize.Y - textSize.Y) / 3) * 2; // Draw 2/3 of the way down the screen.
 
                 renderer.DrawString(font, message,
-                    textPosition, new Color(255, 255, 255, TransitionAlpha));
+                    textPosition, Color.White * TransitionAlpha);
             }
             else {
                 // Black fade the screen.

@@ -335,10 +335,10 @@ namespace Survive
             renderer.DrawString(font, fpsString, new Vector2(GraphicsDevice.Viewport.Width - 101, 26), gameTime.IsRunningSlowly ? Color.Red : Color.White);
 
             // The pointer is drawn only when the top screen is on or transitioning on and is not a
-            // loading screen, so no pointer shows during loads.
-            Screen topScreen = screens[screens.Count - 1];
+            // loading screen, so no pointer shows during loads, nor while there is no screen.
+            Screen topScreen = screens.Count > 0 ? screens[screens.Count - 1] : null;
 
-            if ((topScreen.ScreenState == ScreenState.Active || topScreen.ScreenState == ScreenState.TransitionOn) 
+            if (topScreen != null && (topScreen.ScreenState == ScreenState.Active || topScreen.ScreenState == ScreenState.TransitionOn) 
                 && topScreen.GetType() != typeof(LoadingScreen))
             {
                 // Draw the mouse pointer

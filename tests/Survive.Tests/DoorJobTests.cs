@@ -1,4 +1,6 @@
+using Chum2D.Graphics.Animation;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
 using Xunit;
 using static Survive.Data.ObjectInfo;
 using static Survive.Tests.Tutorial;
@@ -56,6 +58,10 @@ namespace Survive.Tests
             d.Until(() => !d.Find(ObjectType.Bulb).Visible, 2, "grab");
             Assert.Equal(11, d.Dad().CurrentAnimationFrame);
             Assert.True(d.Hud().IsBulbPopupOpen());
+            var shown = Field<AnimatedSpriteImage>(Field<HudPopupItem>(d.Hud(), "popupBulb"), "item");
+            Assert.False(shown.Visible);                                     // until the border has opened
+            d.Seconds(0.3);
+            Assert.True(shown.Visible);
             Assert.True(d.InInventory(ObjectType.Bulb));
             d.Seconds(5.5);
             Assert.False(d.Hud().IsBulbPopupOpen());
@@ -104,6 +110,9 @@ namespace Survive.Tests
             d.Drag(InventorySlot(0), new Vector2(460, 280));                 // the bulb into its slot
             Assert.False(d.InInventory(ObjectType.Bulb));
             Assert.True(d.Hud().IsSchematicPopupOpen());
+            var spare = new AnimatedSpriteImage(Field<ContentManager>(d.Hud(), "locationContentManager"), null, "Hud\\Popup\\Item\\Bulb_Anim") { Position = new Vector2(460, 280) };
+            Assert.False(d.Hud().GetPopupSchematic().AttemptToAddItemToSchematicSlot(spare, ObjectType.Bulb));   // the slot is full
+            Assert.False(d.Hud().GetPopupSchematic().IsSchematicCompleted());
             d.Drag(InventorySlot(0), new Vector2(820, 280));                 // the plate, moved up a place
             Assert.False(d.InInventory(ObjectType.DoorPlate));
             d.Step();

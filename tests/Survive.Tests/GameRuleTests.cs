@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Chum.Input;
+using Chum2D.Graphics.Animation;
+using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -47,6 +51,10 @@ namespace Survive.Tests
             d.Manager.AddScreen(instant, null);
             instant.ExitScreen();
             Assert.DoesNotContain(instant, d.Manager.GetScreens());
+
+            foreach (var screen in d.Manager.GetScreens())
+                d.Manager.RemoveScreen(screen);
+            d.Step();                                                   // draws with no screen
         }
 
         [Fact]
@@ -97,6 +105,20 @@ namespace Survive.Tests
             hud.CloseScrewPopup();
             hud.OpenGlassesPopup();                                      // the right column is taken: the left one
             Assert.Equal(new[] { true, true, true, false }, slots);
+            Assert.Equal(Vector2.Zero, Tutorial.Field<AnimatedSpriteImage>(Tutorial.Field<HudPopupGlasses>(hud, "popupGlasses"), "borderOpen").Position);
+        }
+
+        [Fact]
+        public void Inventory_ItemsCloseUpWhenOneIsTaken()
+        {
+            using var d = new GameDriver();
+            d.StartTutorial();
+            var inventory = Tutorial.Field<HudInventory>(d.Hud(), "inventory");
+            for (int i = 0; i < 6; i++)
+                inventory.AddItem(Tutorial.Field<ContentManager>(d.Hud(), "locationContentManager"), ObjectType.Bulb);
+            inventory.RemoveItem(ObjectType.Bulb);                       // the first group takes one from the second
+            var groups = Tutorial.Field<List<HudInventoryItemGroup>>(Tutorial.Field<HudInventoryBar>(inventory, "inventoryBar"), "itemGroups");
+            Assert.Equal(new[] { 0 }, Tutorial.Field<List<HudInventoryItem>>(groups[1], "items").Select(item => item.GroupIndex));
         }
     }
 }

@@ -35,8 +35,7 @@ namespace Survive.Locations
         }
 
         /// <summary>
-        /// The kitchen keeps only Minion objects and skips the base hiding step, so an invisible
-        /// Minion stays visible and animated.
+        /// The kitchen keeps only Minion objects; like the base, it stops and hides an invisible one.
         /// </summary>
         protected override void CreateObjects(ObjectInfo[] objectInfo, ContentManager content, Sprite scene)
         {
@@ -45,7 +44,13 @@ namespace Survive.Locations
                 switch (oi.Type)
                 {
                     case ObjectInfo.ObjectType.Minion:
-                        objects.Add(new Object(content, scene, oi));
+                        Object o = new Object(content, scene, oi);
+                        objects.Add(o);
+                        if (!oi.Visible)
+                        {
+                            o.StopAnimation();
+                            o.Visible = false;
+                        }
                         break;
                 }
             }
