@@ -8,18 +8,7 @@ namespace Chum2D.Data
 		PassThrough,
 		Intercept,
 		Touchable,
-		Multi,
-
-		// Other names the code uses for the same responses: Sprite.Pick enters only Enabled or
-		// Multi, so every touchable name is one of those two.
-		Disabled = PassThrough,
-		None = PassThrough,
-		Untouchable = PassThrough,
-		Enabled = Touchable,
-		Children = Touchable,
-		TouchAndDrop = Touchable,
-		TouchesBegan = Touchable,
-		EndOnly = Touchable,
-		TouchWithoutDrop = Multi
+		// Touchable, but not a drop target: over it the pointer stays Normal instead of Use.
+		TouchWithoutDrop
 	}
 }

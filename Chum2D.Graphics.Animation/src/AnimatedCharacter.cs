@@ -54,7 +54,7 @@ namespace Chum2D.Graphics.Animation
 			Parent = parent;
 			// Touches go to the children, which is only the current animation; its Selected and
 			// Released reach the character through the handlers below.
-			Touchability = TouchType.Children;
+			Touchability = TouchType.Touchable;
 			animations = new List<AnimatedSpriteImage> ();
 			AnimatedSpriteImage animation;
 			foreach (AnimationInfo i in info) {

@@ -24,11 +24,6 @@ namespace Chum2D.Graphics
 		/// The text is aligned to the right side.
 		/// </summary>
 		Right,
-
-		/// <summary>
-		/// Same as Left.
-		/// </summary>
-		AlignToLeft = Left,
 	}
 	
 	/// <summary>
@@ -50,10 +45,5 @@ namespace Chum2D.Graphics
 		/// The text is aligned to the bottom.
 		/// </summary>
 		Bottom,
-
-		/// <summary>
-		/// Same as Top.
-		/// </summary>
-		AlignToTop = Top,
 	}
 }

@@ -48,7 +48,7 @@ namespace Chum2D.Graphics
 			Visible = true;
             Opacity = 1f;
 			Children = new SpriteCollection(this);
-			Touchability = TouchType.Disabled;
+			Touchability = TouchType.PassThrough;
             DrawOrder = drawOrder;
 		}
 
@@ -123,7 +123,7 @@ namespace Chum2D.Graphics
 
 			if (Visible && spritePicked == null)
 			{
-                if (testAnyVisible || Touchability == TouchType.Enabled || Touchability == TouchType.Multi)
+                if (testAnyVisible || Touchability == TouchType.Touchable || Touchability == TouchType.TouchWithoutDrop)
                 {
                     Matrix local;
                     GetLocalTransform(out local);

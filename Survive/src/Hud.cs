@@ -90,7 +90,7 @@ namespace Survive
 
 
             // Let us touch the top corners of the HUD and nothing else
-            Touchability = TouchType.EndOnly;
+            Touchability = TouchType.Touchable;
         }
 
 

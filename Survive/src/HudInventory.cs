@@ -37,7 +37,7 @@ namespace Survive
             this.buttonRight = new AnimatedSpriteImage(content, this, "Hud\\InventoryBar\\ButtonRight_Anim", 2);
 
             // Allow the controls to be touched/clicked
-            this.Touchability = Chum2D.Data.TouchType.Children;
+            this.Touchability = Chum2D.Data.TouchType.Touchable;
         }
         /// <summary>
         /// Attempts to add an item to this object

@@ -54,12 +54,12 @@ namespace Survive
             // The popup art is reused here at 35% of its size.
             this.item.Scale = new Vector2(0.35f);
 
-            this.item.Touchability = Chum2D.Data.TouchType.Children;
+            this.item.Touchability = Chum2D.Data.TouchType.Touchable;
             this.item.Selected += new EventHandler<AnimatedSpriteImageEventArgs>( Item_Selected );
             this.item.Released += new EventHandler<AnimatedSpriteImageEventArgs>( Item_Released );
             this.itemType = type;
 
-            this.Touchability = Chum2D.Data.TouchType.Children;
+            this.Touchability = Chum2D.Data.TouchType.Touchable;
         }
         public void Update( float elapsedTime )
         {

@@ -74,7 +74,7 @@ namespace Survive
 
             // Counts every group built, in every bar.
             ++HudInventoryItemGroup.numInstances;
-            this.Touchability = Chum2D.Data.TouchType.Children;
+            this.Touchability = Chum2D.Data.TouchType.Touchable;
         }
         /// <summary>
         /// The finalizer runs only when the GC collects the group, so the count may stay high for

@@ -33,7 +33,7 @@ namespace Survive
             : base(parent)
         {
             OwnerLocation = owner;
-            Touchability = Chum2D.Data.TouchType.TouchAndDrop;
+            Touchability = Chum2D.Data.TouchType.Touchable;
         }
 
         /// <summary>

@@ -100,7 +100,7 @@ namespace Survive
                         // Parenting the item to the popup means later Update, Open and Close calls
                         // animate, show and hide it along with the plan.
                         Children.Add(item);
-                        item.Touchability = Chum2D.Data.TouchType.Untouchable;
+                        item.Touchability = Chum2D.Data.TouchType.PassThrough;
                         // Records the slot; IsSchematicCompleted compares the count of these
                         // entries with the slot count.
                         correctlyFilledSlots.Add(slot);

@@ -49,7 +49,7 @@ namespace Survive
                 closeIcon.Visible = false;
                 closeIcon.DrawOrder = 1;
                 closeIcon.Released += CloseIcon_Released;
-                closeIcon.Touchability = Chum2D.Data.TouchType.TouchAndDrop;
+                closeIcon.Touchability = Chum2D.Data.TouchType.Touchable;
             }
         }
 

@@ -54,9 +54,9 @@ namespace Survive
             this.ownerScreen = ownerScreen;
 
             gameBackgroundScene = new Sprite();
-            gameBackgroundScene.Touchability = TouchType.TouchAndDrop;
+            gameBackgroundScene.Touchability = TouchType.Touchable;
             gameForegroundScene = new Sprite();
-            gameForegroundScene.Touchability = TouchType.TouchAndDrop;
+            gameForegroundScene.Touchability = TouchType.Touchable;
 
             characterDad = new Character(contentCommon, gameBackgroundScene, "Characters\\Dad\\Dad_Char", "Characters\\Dad\\Dad_Anim");
             characterDad.Position = PlatformHelper.ResCorrectVector2(new Vector2(735.0f, 512.0f));
@@ -96,14 +96,14 @@ namespace Survive
             // CreateHud is abstract and runs from this constructor, so overrides must not rely on
             // subclass fields set in the subclass constructor.
             CreateHud(contentCommon, contentLocation);
-            hud.Touchability = TouchType.TouchAndDrop;
+            hud.Touchability = TouchType.Touchable;
 
             // Create the debug text on the hud
             gameFont = contentCommon.Load<SpriteFont>("Fonts\\LucidaConsole12");
             text = new SpriteText(gameFont);
             text.Position = new Vector2(25, 25);
-            text.VerticalAlignment = TextVerticalAlignment.AlignToTop;
-            text.HorizontalAlignment = TextHorizontalAlignment.AlignToLeft;
+            text.VerticalAlignment = TextVerticalAlignment.Top;
+            text.HorizontalAlignment = TextHorizontalAlignment.Left;
             text.Color = Color.Black;
             hud.Children.Add(text);
 
@@ -111,8 +111,8 @@ namespace Survive
             // Same text offset one pixel and drawn later, so the white copy sits over the black
             // one as a shadowed pair.
             textbg.Position = new Vector2(26, 26);
-            textbg.VerticalAlignment = TextVerticalAlignment.AlignToTop;
-            textbg.HorizontalAlignment = TextHorizontalAlignment.AlignToLeft;
+            textbg.VerticalAlignment = TextVerticalAlignment.Top;
+            textbg.HorizontalAlignment = TextHorizontalAlignment.Left;
             textbg.Color = Color.White;
             hud.Children.Add(textbg);
 
@@ -189,7 +189,7 @@ namespace Survive
                 // nothing is picked.
                 if (IsValidInteractPosition(screenMousePos, worldMousePos, ref spritePicked, ref wasOnHud, false))
                 {
-                    if (spritePicked.Touchability == TouchType.TouchAndDrop)
+                    if (spritePicked.Touchability == TouchType.Touchable)
                     {
                         ownerScreen.ScreenManager.CurrentMousePointerState = ScreenManager.MousePointerState.Use;
                     }

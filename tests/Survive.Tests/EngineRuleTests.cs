@@ -56,7 +56,7 @@ namespace Survive.Tests
             texture.SetData(white);
             var sprite = new SpriteImage(new Image(texture, new Rectangle(0, 0, 40, 20), new Vector2(10, 5), SpriteEffects.None))
             {
-                Position = new Vector2(100, 80), Scale = new Vector2(2, 1.5f), Rotation = MathHelper.PiOver2 / 3, Touchability = TouchType.Enabled
+                Position = new Vector2(100, 80), Scale = new Vector2(2, 1.5f), Rotation = MathHelper.PiOver2 / 3, Touchability = TouchType.Touchable
             };
 
             var target = new RenderTarget2D(device, 200, 200);
@@ -91,27 +91,24 @@ namespace Survive.Tests
         }
 
         [Fact]
-        public void Pick_EntersEveryTouchableNameAndSkipsTheOthers()
+        public void Pick_EntersTouchableSpritesAndSkipsTheOthers()
         {
             var texture = new Texture2D(d.Game.GraphicsDevice, 10, 10);
-            foreach (var (type, touchable) in new[] { (TouchType.Enabled, true), (TouchType.Multi, true), (TouchType.Touchable, true),
-                (TouchType.Children, true), (TouchType.TouchAndDrop, true), (TouchType.TouchesBegan, true), (TouchType.EndOnly, true),
-                (TouchType.TouchWithoutDrop, true), (TouchType.Disabled, false), (TouchType.None, false), (TouchType.Untouchable, false),
-                (TouchType.PassThrough, false) })
+            foreach (var (type, touchable) in new[] { (TouchType.Touchable, true), (TouchType.TouchWithoutDrop, true),
+                (TouchType.Intercept, false), (TouchType.PassThrough, false) })
             {
                 var parent = new Sprite { Touchability = type };
-                var child = new SpriteImage(new Image(texture)) { Touchability = TouchType.Enabled };
+                var child = new SpriteImage(new Image(texture)) { Touchability = TouchType.Touchable };
                 parent.Children.Add(child);
                 Sprite picked = null;
                 var identity = Matrix.Identity;
                 Assert.Equal(touchable, parent.Pick(Vector2.Zero, ref identity, ref picked, false));
             }
-            Assert.NotEqual(TouchType.TouchAndDrop, TouchType.TouchWithoutDrop);
 
-            var scene = new Sprite { Touchability = TouchType.Enabled };
-            var top = new SpriteImage(new Image(texture)) { DrawOrder = 1, Touchability = TouchType.Enabled };
+            var scene = new Sprite { Touchability = TouchType.Touchable };
+            var top = new SpriteImage(new Image(texture)) { DrawOrder = 1, Touchability = TouchType.Touchable };
             scene.Children.Add(top);                                 // added first, drawn over the next
-            scene.Children.Add(new SpriteImage(new Image(texture)) { Touchability = TouchType.Enabled });
+            scene.Children.Add(new SpriteImage(new Image(texture)) { Touchability = TouchType.Touchable });
             Sprite hit = null;
             var origin = Matrix.Identity;
             scene.Pick(Vector2.Zero, ref origin, ref hit, false);

@@ -145,8 +145,8 @@ namespace Survive.Tests
             Assert.False(burning.Visible);
             Assert.True(d.Dad().Visible);
             Assert.True(d.Location().Navigable);
-            Assert.Equal(TouchType.TouchesBegan, d.Find(ObjectType.DoorPlate).Touchability);
-            Assert.Equal(TouchType.TouchesBegan, screw.Touchability);
+            Assert.Equal(TouchType.Touchable, d.Find(ObjectType.DoorPlate).Touchability);
+            Assert.Equal(TouchType.Touchable, screw.Touchability);
             Assert.False(arrow.Visible);
             d.Seconds(1.6);
             Assert.True(arrow.Visible);

@@ -131,7 +131,7 @@ namespace Survive.Locations
 			// Design-space position, converted for the current resolution. The camera below is
 			// centred on this point horizontally, so it must be set first.
 			Dad.Position = PlatformHelper.ResCorrectVector2(new Vector2(735.0f, 517.0f));
-			Dad.Touchability = TouchType.TouchesBegan;
+			Dad.Touchability = TouchType.Touchable;
 			Dad.Visible = true;
 			Dad.ReachedDestination += new EventHandler<CharacterEventArgs>(CharacterDad_ReachedDestination);
 			Dad.Selected += new EventHandler<AnimatedCharacterEventArgs>(CharacterDad_Selected);
@@ -140,9 +140,9 @@ namespace Survive.Locations
 
             // The door plate and screws stay untouchable until the fog is cleared, so they cannot
             // be picked up during the fire sequence.
-            m_DoorPlate.Touchability = TouchType.None;
-            m_Screw01.Touchability = TouchType.None;
-            m_Screw02.Touchability = TouchType.None;
+            m_DoorPlate.Touchability = TouchType.PassThrough;
+            m_Screw01.Touchability = TouchType.PassThrough;
+            m_Screw02.Touchability = TouchType.PassThrough;
 
             // Camera centred on Dad horizontally and on the middle of the viewport vertically.
             Camera.Position = new Vector2(Dad.Position.X, ownerScreen.ScreenManager.GraphicsDevice.Viewport.Height * 0.5f);
@@ -308,7 +308,7 @@ namespace Survive.Locations
                 m_gameState = TutorialGameStates.OnFire;
 
                 // hide the walking Dad and let the burning Dad object take over
-                Dad.Touchability = TouchType.None;
+                Dad.Touchability = TouchType.PassThrough;
                 Dad.Visible = false;
 
                 m_Dad.StopAndClearQueue();
@@ -435,9 +435,9 @@ namespace Survive.Locations
             {
                 // Once Burn begins the chain is made untouchable, so the player can no longer save
                 // Dad during the burn.
-                if (m_Chain.Touchability == TouchType.TouchesBegan)
+                if (m_Chain.Touchability == TouchType.Touchable)
                 {
-                    m_Chain.Touchability = TouchType.None;
+                    m_Chain.Touchability = TouchType.PassThrough;
                 }
             }
         }
@@ -590,7 +590,7 @@ namespace Survive.Locations
                     Dad.Visible = true;
                     m_ShowerHead.StopAndClearQueue();
                     m_ShowerHead.AddAnimation((int)ShowerHead_AnimStates.Idle);
-                    m_Chain.Touchability = TouchType.None;
+                    m_Chain.Touchability = TouchType.PassThrough;
                     m_Chain.StopAndClearQueue();
                     m_Chain.AddAnimation((int)Chain_AnimStates.Idle);
                     m_Arrow.StopAndClearQueue();
@@ -599,9 +599,9 @@ namespace Survive.Locations
                     m_Arrow.AddAnimation((int)Arrow_AnimStates.Idle);
                     m_Door.StopAndClearQueue();
                     m_Door.AddAnimation((int)Door_AnimStates.Idle);
-                    m_DoorPlate.Touchability = TouchType.TouchesBegan;
-                    m_Screw01.Touchability = TouchType.TouchesBegan;
-                    m_Screw02.Touchability = TouchType.TouchesBegan;
+                    m_DoorPlate.Touchability = TouchType.Touchable;
+                    m_Screw01.Touchability = TouchType.Touchable;
+                    m_Screw02.Touchability = TouchType.Touchable;
 
                     m_Screw01.StopAndClearQueue();
                     // Screw countdowns of 5 and 6 keep the two highlight flashes out of step.
