@@ -50,7 +50,7 @@ namespace Survive
                 m_screenTime += (float)gameTime.ElapsedGameTime.TotalSeconds;
 
                 // persist for 5 seconds then go to the tutorial. :)
-                if (m_screenTime >= (float)5.0)
+                if (m_screenTime >= 5.0f)
                 {
                     LoadingScreen.Load(ScreenManager, "A TUTORIAL", null, new GameplayScreen("Tutorial"));
                 }

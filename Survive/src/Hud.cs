@@ -84,7 +84,7 @@ namespace Survive
             popupSlots = new bool[ (int)PopupSlot.NumPopupSlots ];
             // All four corners start free.
             for( int i = 0; i < (int)PopupSlot.NumPopupSlots; i++ ) {
-                popupSlots.SetValue( false, i );
+                popupSlots[i] = false;
             }
 
 

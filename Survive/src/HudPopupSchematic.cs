@@ -19,12 +19,12 @@ namespace Survive
 {
     public class HudPopupSchematic : HudPopup
     {
-        public HudPopupSchematic(ContentManager commonContent, ContentManager locationContent, Location owner, Hud parent, HudInventory inventory, string shematicInfo)
+        public HudPopupSchematic(ContentManager commonContent, ContentManager locationContent, Location owner, Hud parent, HudInventory inventory, string schematicInfoName)
             : base(commonContent, owner, parent)
         {
             // The constructor argument is an asset name loaded through the location's content
             // manager, not the plan data itself.
-            schematicInfo = locationContent.Load<SchematicInfo>(shematicInfo);
+            schematicInfo = locationContent.Load<SchematicInfo>(schematicInfoName);
             this.inventory = inventory;
 
             // Each child is created stopped and hidden, so nothing draws or animates until Open.

@@ -77,7 +77,6 @@ namespace Survive
             CreateObjects(locationInfo.ForegroundObjects, contentLocation, gameForegroundScene);
 
             // Create the navigation imagery
-            int index = 0;
             navigationImages = new List<Image>();
             navigationSprites = new List<SpriteImage>();
             foreach (NavigationInfo n in locationInfo.NavigationImages)
@@ -89,8 +88,6 @@ namespace Survive
                 SpriteImage spriteImage = new SpriteImage(image);
                 navigationSprites.Add(spriteImage);
                 spriteImage.Position = n.Offset;
-                // index is counted but not read.
-                index++;
             }
 
             // CreateHud is abstract and runs from this constructor, so overrides must not rely on
@@ -314,7 +311,7 @@ namespace Survive
         protected Vector2 FindCharacterScaleAtPosition(Vector2 position)
         {
             Color navTexColor = GetNavigationTextureColorAtPosition(position);
-            float navIntensity = ((int)navTexColor.R + (int)navTexColor.G + (int)navTexColor.B) / 3.0f;
+            float navIntensity = (navTexColor.R + navTexColor.G + navTexColor.B) / 3.0f;
             // Average brightness up to 64 gives CharacterScaleMin, and 255 gives
             // CharacterScaleMax, linear in between. Example: brightness 159.5 gives a factor of
             // 0.5.

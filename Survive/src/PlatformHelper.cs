@@ -11,20 +11,17 @@ namespace Survive
     {
         public static Vector2 ResCorrectVector2(Vector2 vector)
         {
-            Vector2 rtnVec = vector;
-            return rtnVec;
+            return vector;
         }
 
         public static Rectangle ResCorrectRectangle(Rectangle rectangle)
         {
-            Rectangle rtnRect = rectangle;
-            return rtnRect;
+            return rectangle;
         }
 
         public static string GetContentName(string prefix)
         {
-            string name = prefix;
-            return name;
+            return prefix;
         }
     }
 }

@@ -327,8 +327,7 @@ namespace Survive
 
             renderer.Begin();
 
-            int fps = frameRate;
-            string fpsString = string.Format("fps: {0}\n", fps);
+            string fpsString = string.Format("fps: {0}\n", frameRate);
             renderer.DrawString(font, fpsString, new Vector2(GraphicsDevice.Viewport.Width - 100, 25), Color.Black);
             // The text is drawn twice with a one-pixel offset, black first, to give a shadow; the
             // front copy turns red when XNA reports that the game is running slowly.

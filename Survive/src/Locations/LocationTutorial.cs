@@ -568,16 +568,16 @@ namespace Survive.Locations
                 // The queues are rebuilt every frame, so these objects follow the wiping progress
                 // instead of playing on their own.
                 m_Chain.StopAndClearQueue();
-                m_Chain.AddAnimationSetFrame((int)Chain_AnimStates.FogOff, (int)(((float)(m_Chain.GetAnimationFrameCount((int)Chain_AnimStates.FogOff) - 1)) * glassesCleared));
+                m_Chain.AddAnimationSetFrame((int)Chain_AnimStates.FogOff, (int)((m_Chain.GetAnimationFrameCount((int)Chain_AnimStates.FogOff) - 1) * glassesCleared));
 
                 m_ShowerHead.StopAndClearQueue();
-                m_ShowerHead.AddAnimationSetFrame((int)ShowerHead_AnimStates.FogOff, (int)(((float)(m_ShowerHead.GetAnimationFrameCount((int)ShowerHead_AnimStates.FogOff) - 1)) * glassesCleared));
+                m_ShowerHead.AddAnimationSetFrame((int)ShowerHead_AnimStates.FogOff, (int)((m_ShowerHead.GetAnimationFrameCount((int)ShowerHead_AnimStates.FogOff) - 1) * glassesCleared));
 
                 m_Steam.StopAndClearQueue();
-                m_Steam.AddAnimationSetFrame((int)Steam_AnimStates.FadeOut, (int)(((float)(m_Steam.GetAnimationFrameCount((int)Steam_AnimStates.FadeOut) - 1)) * glassesCleared));
+                m_Steam.AddAnimationSetFrame((int)Steam_AnimStates.FadeOut, (int)((m_Steam.GetAnimationFrameCount((int)Steam_AnimStates.FadeOut) - 1) * glassesCleared));
 
                 m_Dad.StopAndClearQueue();
-                m_Dad.AddAnimationSetFrame((int)Dad_AnimStates.FogOff, (int)(((float)(m_Dad.GetAnimationFrameCount((int)Dad_AnimStates.FogOff) - 1)) * glassesCleared));
+                m_Dad.AddAnimationSetFrame((int)Dad_AnimStates.FogOff, (int)((m_Dad.GetAnimationFrameCount((int)Dad_AnimStates.FogOff) - 1) * glassesCleared));
 
                 // Fully cleared: the burning Dad object is hidden, the walking Dad returns, and
                 // the door stage props are enabled.
