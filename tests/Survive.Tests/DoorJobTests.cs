@@ -7,7 +7,7 @@ using static Survive.Tests.Tutorial;
 
 namespace Survive.Tests
 {
-    /// <summary>Jobs 9 to 13: walking, picking up, the door and its plan, and leaving.</summary>
+    /// <summary>Walking, picking up, the door and its plan, and leaving.</summary>
     public class DoorJobTests
     {
         [Fact]

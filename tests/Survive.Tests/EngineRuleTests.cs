@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Survive.Tests
 {
-    /// <summary>The engine's rules that the jobs rest on, on the real graphics device and content.</summary>
+    /// <summary>The engine's rules that the game rests on, on the real graphics device and content.</summary>
     public class EngineRuleTests : IClassFixture<GameDriver>
     {
         readonly GameDriver d;

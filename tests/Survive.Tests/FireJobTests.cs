@@ -7,7 +7,7 @@ using static Survive.Tests.Tutorial;
 
 namespace Survive.Tests
 {
-    /// <summary>Jobs 4 to 8: pointer, fire, game over, saving Dad and wiping the glasses.</summary>
+    /// <summary>The pointer, fire, game over, saving Dad and wiping the glasses.</summary>
     public class FireJobTests
     {
         [Fact]

@@ -11,7 +11,7 @@ using static Survive.Data.ObjectInfo;
 
 namespace Survive.Tests
 {
-    /// <summary>The game's rules that the jobs rest on: screens, input and the Hud's popup corners.</summary>
+    /// <summary>The game's own rules: screens, input and the Hud's popup corners.</summary>
     public class GameRuleTests
     {
         class FadingScreen : Screen

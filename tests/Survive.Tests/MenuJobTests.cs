@@ -7,7 +7,7 @@ using static Survive.Tests.Tutorial;
 
 namespace Survive.Tests
 {
-    /// <summary>Jobs 1 to 3 and 14: the main menu, Play, leaving it, and back to it.</summary>
+    /// <summary>The main menu, Play, leaving it, and back to it.</summary>
     public class MenuJobTests
     {
         [Fact]
